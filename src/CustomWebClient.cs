@@ -1,0 +1,15 @@
+namespace EvnoNix
+{
+    using System.Net;
+
+    public class CustomWebClient : WebClient
+    {
+        protected override WebRequest GetWebRequest(System.Uri address)
+        {
+            WebRequest request = WebRequest.Create(address);
+            // An empty WebProxy has no address, so requests bypass the system proxy.
+            request.Proxy = new WebProxy();
+            return request;
+        }
+    }
+}
