@@ -6,7 +6,7 @@ namespace EvnoNix
     {
         protected override WebRequest GetWebRequest(System.Uri address)
         {
-            WebRequest request = WebRequest.Create(address);
+            WebRequest request = base.GetWebRequest(address);
             // An empty WebProxy has no address, so requests bypass the system proxy.
             request.Proxy = new WebProxy();
             return request;

@@ -47,4 +47,13 @@ public class CustomWebClientTests : IDisposable
 		Assert.Throws<WebException>(() => new WebClient().DownloadString(_url));
 		Assert.Equal("served", new CustomWebClient().DownloadString(_url));
 	}
+
+	[Fact]
+	public void UploadKeepsWebClientsMethodHeadersAndBody()
+	{
+		var client = new CustomWebClient();
+		client.Headers["X-Test"] = "me";
+		Assert.Equal("served", client.UploadString(_url, "hello"));
+		Assert.Equal("POST me hello", _request);
+	}
 }
