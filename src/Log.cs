@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Diagnostics;
 using System.Globalization;
+using System.Runtime.CompilerServices;
 
 namespace EvnoNix
 {
@@ -38,14 +39,16 @@ namespace EvnoNix
 		#endregion
 
 		#region Private methods
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static void Write(string message, LogLevel level)
 		{
 			StackTrace stack = new StackTrace();
 			StackFrame frame = null;
 			
 			// Frame 0 is Write and frame 1 is the public Debug/Info/Warn/Error/Data wrapper, so
-			// frame 2 is the caller's method; calling Write directly, or adding a helper between
-			// wrapper and Write, tags the wrong class.
+			// frame 2 is the caller's method; neither is inlined, as an inlined method has no frame.
+			// Calling Write directly, or adding a helper between wrapper and Write, tags the wrong
+			// class.
 			frame = stack.GetFrame(2);
 			
 			string classname = "";
@@ -87,6 +90,7 @@ namespace EvnoNix
 		#endregion
 
 		#region Public methods
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void Data(string message)
 		{
 			if (!MayWriteType(LogLevel.Data))
@@ -95,6 +99,7 @@ namespace EvnoNix
 			Write(message, LogLevel.Data);
 		}
 
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void Error(string message)
 		{
 			if (!MayWriteType(LogLevel.Error))
@@ -103,6 +108,7 @@ namespace EvnoNix
 			Write(message, LogLevel.Error);
 		}
 
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void Warn(string message)
 		{
 			if (!MayWriteType(LogLevel.Warning))
@@ -111,6 +117,7 @@ namespace EvnoNix
 			Write(message, LogLevel.Warning);
 		}
 
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void Info(string message)
 		{
 			if (!MayWriteType (LogLevel.Info))
@@ -119,6 +126,7 @@ namespace EvnoNix
 			Write(message, LogLevel.Info);
 		}
 		
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void Debug(string message)
 		{
 			if (!MayWriteType (LogLevel.Debug))
